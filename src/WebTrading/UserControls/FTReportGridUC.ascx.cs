@@ -24,7 +24,6 @@ public partial class FTReportGridUC : System.Web.UI.UserControl
 
     public Unit BorderWidth
     {
-        get { return gvReport.BorderWidth; }
         set { gvReport.BorderWidth = value; }
     }
 
