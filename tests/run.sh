@@ -62,9 +62,13 @@ job4() {
   grep -q '^To: dealer@example.com' <<<"$mail" && grep -q '^Subject: Consolidated Net Position' <<<"$mail" && [ "$(grid <<<"$mail")" = "$REPORT" ]
 }
 job5() {
-  [ "$(get terminal "$PAGE?UserId=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1&Key=$(key U1 G1)" | grid)" = "$REPORT" ] &&
-    refused "$(get wrongkey "$PAGE?UserId=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1&Key=$(key U1 G2)")" &&
-    refused "$(get blankkey "$PAGE?UserId=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1")"
+  local link="$PAGE?UserId=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1" page out
+  page=$(get terminal "$link&Key=$(key U1 G1)")
+  [ "$(grid <<<"$page")" = "$REPORT" ] && refused "$(get wrongkey "$link&Key=$(key U1 G2)")" && refused "$(get blankkey "$link")" || return 1
+  # A refresh posted back to the link with another user's id in it must be refused, and show no rows.
+  out=$(get terminal "${link/U1/U2}&Key=$(key U1 G1)" -d btnRefresh=Refresh \
+    --data-urlencode "__VIEWSTATE=$(hidden __VIEWSTATE)" --data-urlencode "__EVENTVALIDATION=$(hidden __EVENTVALIDATION)")
+  grep -q 'Key passed is incorrect or blank' <<<"$out" && [ -z "$(grid <<<"$out")" ]
 }
 job6() {
   signin diet "UserID=U1&GroupId=G1&Product=DIET&SessionID=$(key U1 G1)" && [ "$(get diet "$PAGE?Product=DIET" | grid)" = "$REPORT" ] &&

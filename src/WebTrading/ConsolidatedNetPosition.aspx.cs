@@ -131,6 +131,12 @@ public partial class ConsolidatedNetPosition : FT.BasePage
       {
         GetConsolNetPosParameters();
 
+        if (!IsMobileRequest && FT.iNetNet.CommonMethods.GetSessionId(strUserId, strGroupId, 0) != strKey)
+        {
+          lblMessage.Text = "Key passed is incorrect or blank";
+          return dataSource;
+        }
+
         if (objUser == null)
           objUser = FT.SessionManager.GetLoggedinUser;
         strODINConn = objUser.UserInfo.OMConString;
