@@ -24,10 +24,6 @@ public partial class ConsolidatedNetPosition : FT.BasePage
   protected string strODINFEEDConn = string.Empty;
   protected string strKey = string.Empty;
 
-  public ConsolidatedNetPosition()
-  {
-  }
-
   FT.TradingBL.User objUser = null;
   FT.GenericBL.UserInfo userinfo;
 
