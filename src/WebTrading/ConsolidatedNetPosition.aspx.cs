@@ -219,21 +219,21 @@ public partial class ConsolidatedNetPosition : FT.BasePage
         grdRow = e.Row;
         AssignColumnNames();
 
-        for (int iCol = 0; (iCol < grdRow.Cells.Count); iCol++)
+        for (int iCol = 0; iCol < grdRow.Cells.Count; iCol++)
         {
-            if ((grdRow.Cells[iCol].Text == "nISINCode"))
+            if (grdRow.Cells[iCol].Text == "nISINCode")
                 e.Row.Cells[iCol].Text = "ISIN";
 
-          if ((grdRow.Cells[iCol].Text == "sSymbol"))
+          if (grdRow.Cells[iCol].Text == "sSymbol")
             e.Row.Cells[iCol].Text = "Scrip Name";
 
-          if ((grdRow.Cells[iCol].Text == "nLTP"))
+          if (grdRow.Cells[iCol].Text == "nLTP")
             e.Row.Cells[iCol].Text = "LTP";
 
-          if ((grdRow.Cells[iCol].Text == "nFreeORSettledHolding"))
+          if (grdRow.Cells[iCol].Text == "nFreeORSettledHolding")
             e.Row.Cells[iCol].Text = "Free/Settled Holding";
 
-          if ((grdRow.Cells[iCol].Text == "nObligationHolding"))
+          if (grdRow.Cells[iCol].Text == "nObligationHolding")
             e.Row.Cells[iCol].Text = "Obligation Holding";
 
           if (grdRow.Cells[iCol].Text == "nTodayBuying")
@@ -249,10 +249,10 @@ public partial class ConsolidatedNetPosition : FT.BasePage
                     e.Row.Cells[iCol].Text = "Todays Selling";
 
 
-            if ((grdRow.Cells[iCol].Text == "nNetAvailable"))
+            if (grdRow.Cells[iCol].Text == "nNetAvailable")
             e.Row.Cells[iCol].Text = "Net Available";
 
-          if ((grdRow.Cells[iCol].Text == "nCurrentValue"))
+          if (grdRow.Cells[iCol].Text == "nCurrentValue")
             e.Row.Cells[iCol].Text = "Current Value";
 
           if (grdRow.Cells[iCol].ID == "nFreeORSettledHolding")
@@ -280,36 +280,36 @@ public partial class ConsolidatedNetPosition : FT.BasePage
       {
         GridViewRow row = e.Row;
 
-        for (int iCol = 0; (iCol < grdRow.Cells.Count); iCol++)
+        for (int iCol = 0; iCol < grdRow.Cells.Count; iCol++)
         {
           if (grdRow.Cells[iCol].ID == "nFreeORSettledHolding")
           {
-            dbFreeSettledHolding = dbFreeSettledHolding + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbFreeSettledHolding = dbFreeSettledHolding + Convert.ToDouble(row.Cells[iCol].Text);
           }
 
           if (grdRow.Cells[iCol].ID == "nObligationHolding")
           {
-            dbObligationHolding = dbObligationHolding + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbObligationHolding = dbObligationHolding + Convert.ToDouble(row.Cells[iCol].Text);
           }
 
           if (grdRow.Cells[iCol].ID == "nTodayBuying")
           {
-            dbTodaysBuying = dbTodaysBuying + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbTodaysBuying = dbTodaysBuying + Convert.ToDouble(row.Cells[iCol].Text);
           }
 
           if (grdRow.Cells[iCol].ID == "nTodaySelling")
           {
-            dbTodaysSelling = dbTodaysSelling + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbTodaysSelling = dbTodaysSelling + Convert.ToDouble(row.Cells[iCol].Text);
           }
 
           if (grdRow.Cells[iCol].ID == "nNetAvailable")
           {
-            dbNetAvailable = dbNetAvailable + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbNetAvailable = dbNetAvailable + Convert.ToDouble(row.Cells[iCol].Text);
           }
 
           if (grdRow.Cells[iCol].ID == "nCurrentValue")
           {
-            dbCurrentValue = dbCurrentValue + (Convert.ToDouble(row.Cells[iCol].Text));
+            dbCurrentValue = dbCurrentValue + Convert.ToDouble(row.Cells[iCol].Text);
           }
         }
 
@@ -404,7 +404,7 @@ public partial class ConsolidatedNetPosition : FT.BasePage
   {
     try
     {
-      for (int iCol = 0; (iCol < grdRow.Cells.Count); iCol++)
+      for (int iCol = 0; iCol < grdRow.Cells.Count; iCol++)
       {
         grdRow.Cells[iCol].ID = grdRow.Cells[iCol].Text;
       }
