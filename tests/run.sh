@@ -43,25 +43,25 @@ key() { printf '%s' "$1$2$(date +%Y%m%d)$(sed -n 's/.*key="SessionKey" value="\(
 check() { if "${@:2}"; then passed=$((passed + 1)); echo "ok   $1"; else failed=$((failed + 1)); echo "FAIL $1"; fi; }
 refused() { grep -q 'Key passed is incorrect or blank' <<<"$1" && grep -q 'disabled="disabled"' <<<"$1" && ! grep -q '<table' <<<"$1"; }
 
-job1() { signin web "UserID=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1" && [ "$(get web "$PAGE" | grid)" = "$REPORT" ]; }
-job2() {
+view_report() { signin web "UserID=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1" && [ "$(get web "$PAGE" | grid)" = "$REPORT" ]; }
+refresh() {
   sqlite3 $SITE/App_Data/ODIN.db "INSERT INTO Trade VALUES ('U1','G1',1,100,'IN001','ALPHA',1,3)"
   local out; out=$(postback web "$PAGE" -d btnRefresh=Refresh | grid)
   sqlite3 $SITE/App_Data/ODIN.db "DELETE FROM Trade WHERE nQuantity = 3"
   grep -qx 'IN001|ALPHA|12.5|10|5|3|0|18|225|' <<<"$out" && grep -qx '&nbsp;|&nbsp;|&nbsp;|30|5|10|4|41|273|' <<<"$out"
 }
-job3() {
+export_excel() {
   local out; out=$(postback web "$PAGE" -d 'FTReportGridUC2$imgExport.x=1' -d 'FTReportGridUC2$imgExport.y=1')
   grep -q '^Content-Type: application/vnd.ms-excel' <<<"$out" && grep -q '^Content-Disposition: attachment; filename=ConsolidatedNetPosition.xls' <<<"$out" &&
     grep -q 'border-width:1px' <<<"$out" && ! grep -q 'class="grid"\|<form' <<<"$out" && [ "$(grid <<<"$out")" = "${REPORT//\'/}" ]
 }
-job4() {
+email_report() {
   rm -f $MAIL/*.eml
   postback web "$PAGE" -d 'FTReportGridUC2$txtEmail=dealer@example.com' -d 'FTReportGridUC2$btnEmail=E-mail' > /dev/null
   local mail; mail=$(cat $MAIL/*.eml)
   grep -q '^To: dealer@example.com' <<<"$mail" && grep -q '^Subject: Consolidated Net Position' <<<"$mail" && [ "$(grid <<<"$mail")" = "$REPORT" ]
 }
-job5() {
+terminal_link() {
   local link="$PAGE?UserId=U1&GroupId=G1&DealerCode=D1&GroupCode=GC1" page out
   page=$(get terminal "$link&Key=$(key U1 G1)")
   [ "$(grid <<<"$page")" = "$REPORT" ] && refused "$(get wrongkey "$link&Key=$(key U1 G2)")" && refused "$(get blankkey "$link")" || return 1
@@ -70,29 +70,29 @@ job5() {
     --data-urlencode "__VIEWSTATE=$(hidden __VIEWSTATE)" --data-urlencode "__EVENTVALIDATION=$(hidden __EVENTVALIDATION)")
   grep -q 'Key passed is incorrect or blank' <<<"$out" && [ -z "$(grid <<<"$out")" ]
 }
-job6() {
+diet_product() {
   signin diet "UserID=U1&GroupId=G1&Product=DIET&SessionID=$(key U1 G1)" && [ "$(get diet "$PAGE?Product=DIET" | grid)" = "$REPORT" ] &&
     signin dietwrong "UserID=U1&GroupId=G1&Product=DIET&SessionID=$(key U2 G1)" && refused "$(get dietwrong "$PAGE?Product=DIET")"
 }
-job7() {
+phone() {
   local out; out=$(get web -A "$PHONE" "$PAGE")
   grep -q '<a href="/ConsolidatedNetPosition.aspx">Consolidated Net Position</a>' <<<"$out" && [ "$(grid <<<"$out")" = "$REPORT" ]
 }
-job8() { get web -A "$TABLET" "$PAGE" | grep -A1 '<tr class="bc5 tc3 bd h25 taL">' | grep -o 'style="color:yellow;">[0-9.]*<' | tr '\n' ' ' | grep -qx '\(style="color:yellow;">[0-9.]*< \)\{6\}'; }
-job9() {
+tablet() { get web -A "$TABLET" "$PAGE" | grep -A1 '<tr class="bc5 tc3 bd h25 taL">' | grep -o 'style="color:yellow;">[0-9.]*<' | tr '\n' ' ' | grep -qx '\(style="color:yellow;">[0-9.]*< \)\{6\}'; }
+error_log() {
   local before; before=$(cat $SITE/App_Data/ErrorLog.txt 2>/dev/null | wc -l)
   get nobody "$PAGE" > /dev/null
   tail -n +$((before + 1)) $SITE/App_Data/ErrorLog.txt | grep -q 'ConsolidatedNetPosition.aspx | Page_Load | '
 }
 
-check "1 view the report as a signed-in web user" job1
-check "2 refresh shows a new trade" job2
-check "3 export to Excel" job3
-check "4 e-mail the report" job4
-check "5 open from the terminal's link: right, wrong and blank key" job5
-check "6 open as the DIET product: right and wrong SessionID" job6
-check "7 open on a phone: Reports menu and report" job7
-check "8 open on a tablet: footer classes, yellow totals" job8
-check "9 errors are logged" job9
+check "view the report as a signed-in web user" view_report
+check "refresh shows a new trade" refresh
+check "export to Excel" export_excel
+check "e-mail the report" email_report
+check "open from the terminal's link: right, wrong and blank key" terminal_link
+check "open as the DIET product: right and wrong SessionID" diet_product
+check "open on a phone: Reports menu and report" phone
+check "open on a tablet: footer classes, yellow totals" tablet
+check "errors are logged" error_log
 echo "$passed passed, $failed failed"
 [ "$failed" -eq 0 ]
